@@ -81,7 +81,13 @@ namespace SAInterfaceLibrary
       get { return GetRawInstallDir(); }
     }
 
-    public abstract bool IsOnMachine { get; }
+    /// <summary>
+    /// A version is on the machine when its install directory is found.
+    /// </summary>
+    public virtual bool IsOnMachine
+    {
+      get { return GetRawInstallDir() != null; }
+    }
 
     /// <summary>
     /// Reads the InstallDir value of HKLM\SOFTWARE\Microsoft\VisualStudio\(version); null when absent.

@@ -17,10 +17,5 @@ namespace SAInterfaceLibrary.MSVCVersions
     {
       return GetInstallDirValue("9.0");
     }
-
-    public override bool IsOnMachine
-    {
-      get { return GetRawInstallDir() != null; }
-    }
   }
 }
