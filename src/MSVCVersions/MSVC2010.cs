@@ -50,6 +50,7 @@ namespace SAInterfaceLibrary.MSVCVersions
       {
         return null;
       }
+      visual_studio_info_key.Close();
       RegistryKey open_command = Registry.ClassesRoot.OpenSubKey(@"VisualStudio.accessor.10.0\shell\Open\Command");
       if (open_command == null)
       {
@@ -58,6 +59,7 @@ namespace SAInterfaceLibrary.MSVCVersions
       // This string will contain the true devenv.exe, which we need to then shorten.
 
       string install_dir = (string)(open_command.GetValue(""));
+      open_command.Close();
       // The open command is expected to start with a quoted path, which the next lines strip of
       // its quote and of everything from "\devenv.exe" on.
       if (install_dir == null || install_dir[0] != '"')
