@@ -182,7 +182,7 @@ namespace SAInterfaceLibrary
                     // permissions failure, also ends in null through the empty catch.
                     return key.OpenSubKey("ROOT Builder");
 
-                } catch {};
+                } catch {}
                 return null;
             }
         }
